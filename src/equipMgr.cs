@@ -14,7 +14,7 @@ public class equipMgr : functions {
 	public Sprite[] UISprite;
 	private int maincurrent;
 	private int ov1current;
-	private int[] itemvalue = {10,200,500,1000,2000,5000,10000,30000};
+	public static int[] itemvalue = {10,200,500,1000,2000,5000,10000,30000};
 	private equipSortParam[] esp;
 	public Sprite[] CharSprite;
 	public GameObject equiplistprefab;
