@@ -70,8 +70,9 @@ public class GoogleMobileAdsDemoScript : functions
 
     public void HandleRewardBasedVideoRewarded(object sender, Reward args)
 	{
-		// Hearts are granted and saved before the text refresh, so the display shows the new count
-		// and the gain is already stored if the app closes afterwards.
+		// The save is loaded first; hearts are granted and saved before the text refresh, so the
+		// display shows the new count and the gain is already stored if the app closes afterwards.
+		loadInit();
 		nowhart(3);
 		save();
 		textSetInit();

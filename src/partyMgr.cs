@@ -127,8 +127,10 @@ public class partyMgr : functions {
 		// falls back to the first slot. Slot n is read from bits 16-(n-1)*8, so slot 1 is bits
 		// 16-23, slot 2 is bits 8-15 and slot 3 is bits 0-7.
 		if(selectchar!=0&&selectchar<4){
-			listrefresh((nowparty()>>(16-(selectchar-1)*8))%256);
-			if((nowparty()>>(16-(selectchar-1)*8))%256!=0){
+			// listrefresh clears selectchar, so the slot's character is read first.
+			int slotchar=(nowparty()>>(16-(selectchar-1)*8))%256;
+			listrefresh(slotchar);
+			if(slotchar!=0){
 				// The detail overlay only opens when that slot holds a character, because id 0
 				// marks an empty slot.
 				showov1();
