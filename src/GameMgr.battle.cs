@@ -140,9 +140,14 @@ public partial class GameMgr {
 			}
 		}
 		for(int s=0;s<9;s++){
+			// A falling unit goes through the death rules with its last 1 hp, so its own death
+			// skills can still be cast; unless a rule keeps it, it is down.
 			if(alive[s]&&pstat[s].hp<1){
 				pstat[s].deathcount++;
-				skillmgr.irregularskill(6,s,s,0,pstat,barr,this,false);
+				pstat[s].hp = 1;
+				if(!skillmgr.irregularskill(6,s,s,0,pstat,barr,this,false)){
+					pstat[s].hp = 0;
+				}
 			}
 			alive[s] = pstat[s].id!=0&&pstat[s].hp>0;
 		}
@@ -267,10 +272,10 @@ public partial class GameMgr {
 	}
 
 	/// <summary>
-	/// Brings a fallen unit back at percent of its max hp.
+	/// Brings a fallen unit back at percent of its max hp (at least 1).
 	/// </summary>
 	public void resp(int slot,int percent,Pstatus[] pstat,bool b){
-		if(pstat[slot].hp<1&&pstat[slot].id!=0){
+		if(pstat[slot].id!=0){
 			pstat[slot].hp = Mathf.Abs(pstat[slot].mhp*percent/100)+1;
 			if(pstat[slot].hp>pstat[slot].mhp){
 				pstat[slot].hp = pstat[slot].mhp;
