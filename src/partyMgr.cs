@@ -362,14 +362,14 @@ public class partyMgr : functions {
 			// from a high and a low int. Slot 1 uses 0-3, slot 2 uses 4-7 and slot 3 uses 8-11. A
 			// character outside the party keeps eq0 and eq1 at 0, so both columns match.
 			if(id==(nowparty()>>16)%256){
-				eq0 = ((ulong)nowequipitem[0]<<32)+(ulong)nowequipitem[1];
-				eq1 = ((ulong)nowequipitem[2]<<32)+(ulong)nowequipitem[3];
+				eq0 = ((ulong)nowequipitem[0]<<32)+((ulong)nowequipitem[1]&0xffffffff);
+				eq1 = ((ulong)nowequipitem[2]<<32)+((ulong)nowequipitem[3]&0xffffffff);
 			}else if(id==(nowparty()>>8)%256){
-				eq0 = ((ulong)nowequipitem[4]<<32)+(ulong)nowequipitem[5];
-				eq1 = ((ulong)nowequipitem[6]<<32)+(ulong)nowequipitem[7];
+				eq0 = ((ulong)nowequipitem[4]<<32)+((ulong)nowequipitem[5]&0xffffffff);
+				eq1 = ((ulong)nowequipitem[6]<<32)+((ulong)nowequipitem[7]&0xffffffff);
 			}else if(id==nowparty()%256){
-				eq0 = ((ulong)nowequipitem[8]<<32)+(ulong)nowequipitem[9];
-				eq1 = ((ulong)nowequipitem[10]<<32)+(ulong)nowequipitem[11];
+				eq0 = ((ulong)nowequipitem[8]<<32)+((ulong)nowequipitem[9]&0xffffffff);
+				eq1 = ((ulong)nowequipitem[10]<<32)+((ulong)nowequipitem[11]&0xffffffff);
 			}
 			emptyp.setparam(id,(int)nowlv(),GameMgr.unitstatus,new int[63],
 					gettrophyparam(),new int[9,63],0,0,0,true,nowskilllv[id]);
