@@ -121,6 +121,10 @@ namespace Example
 				Notes.Add("scene " + name + " is not in this program (stayed in " + Scene + ")");
 				return;
 			}
+			foreach (GameObject go in GameObject.all.Where(g => !g.keepOnLoad).ToList())
+			{
+				foreach (Component c in Components(go)) Call(c, "OnDestroy");
+			}
 			foreach (GameObject go in GameObject.all.Where(g => !g.keepOnLoad && g.transform.parent == null).ToList()) UnityEngine.Object.Destroy(go);
 			GameObject.all.RemoveAll(g => !g.keepOnLoad);
 			started.RemoveWhere(c => !GameObject.all.Contains(c.gameObject));

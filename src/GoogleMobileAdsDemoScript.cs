@@ -25,6 +25,7 @@ public class GoogleMobileAdsDemoScript : functions
 	// Use this for initialization
 	public void Start()
 	{
+		loadInit();
         rewardBasedVideo = RewardBasedVideoAd.Instance;
         rewardBasedVideo.OnAdLoaded += HandleRewardBasedVideoLoaded;
         rewardBasedVideo.OnAdFailedToLoad += HandleRewardBasedVideoFailedToLoad;
@@ -84,6 +85,13 @@ public class GoogleMobileAdsDemoScript : functions
 
     public void HandleRewardBasedVideoLeftApplication(object sender, EventArgs args)
 	{
+	}
+
+	// The ad instance is shared by every scene: the reward leaves with this screen, so a video
+	// watched later pays once.
+	void OnDestroy()
+	{
+		rewardBasedVideo.OnAdRewarded -= HandleRewardBasedVideoRewarded;
 	}
 
     /// <summary>
