@@ -256,7 +256,6 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public float volume = 1f;
-		public AudioClip clip;
 		public bool isPlaying;
 		public int shots;
 
