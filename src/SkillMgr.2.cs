@@ -107,7 +107,7 @@ public partial class SkillMgr {
           }
         }
         if (atmp > 0) {
-          atmp = UnityEngine.Random.Range(1, atmp);
+          atmp = UnityEngine.Random.Range(1, atmp + 1);
           for (int a = 0; a < 9; a++) {
             for (int b = 0; b < 5; b++) {
               if (((tindex >> 8 - a) % 2) == 1 && skillmeta[GameMgr.SkillID[pstat[a].id, b], 2] == 1 && pstat[a].tick[b] > 0 && skillmeta[GameMgr.SkillID[pstat[a].id, b], 1] != 1) {
@@ -1015,11 +1015,12 @@ public partial class SkillMgr {
     if (id == 22) {
       for (int a = 0; a < 3; a++) {
         if (pstat[a].id == 59 && pstat[a].slv[4] > 0) {
-          // Only the first id-59 unit in slots 0 to 2 decides, and the hook returns at once. Rank
-          // 0 to 1 uses the table chance, rank 2 to 3 doubles it, and rank 4 or more always fails.
-          if (pstat[a].rank <= 1 && skilldata[227, pstat[a].slv[4] - 1, 1] > UnityEngine.Random.Range(0.0f, 100.0f)) {
+          // Only the first id-59 unit in slots 0 to 2 decides, and the hook returns at once. A
+          // fallen enemy (tindex) of rank 0 to 1 uses the table chance, rank 2 to 3 (a boss)
+          // doubles it, and rank 4 or more always fails.
+          if (pstat[tindex].rank <= 1 && skilldata[227, pstat[a].slv[4] - 1, 1] > UnityEngine.Random.Range(0.0f, 100.0f)) {
             return true;
-          } else if (pstat[a].rank < 4 && pstat[a].rank > 1 && skilldata[227, pstat[a].slv[4] - 1, 1] * 2 > UnityEngine.Random.Range(0.0f, 100.0f)) {
+          } else if (pstat[tindex].rank < 4 && pstat[tindex].rank > 1 && skilldata[227, pstat[a].slv[4] - 1, 1] * 2 > UnityEngine.Random.Range(0.0f, 100.0f)) {
             return true;
           }
           return false;

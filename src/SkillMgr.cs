@@ -297,7 +297,7 @@ public partial class SkillMgr
                                     }
                                     // Irregular case 20 stops lethal harm and leaves the target at
                                     // 1 HP. For example, hp 300 gives damage -299.
-                                    if(irregularskill(20,i,chin,id,pstat,barr,maintl,sklindex!=0)&&-damage>target.hp)
+                                    if(irregularskill(20,i,chin,id,pstat,barr,maintl,sklindex!=0)&&-damage>=target.hp)
                                     {
                                         damage=-1*target.hp+1;
                                     }
