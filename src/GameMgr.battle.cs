@@ -156,6 +156,13 @@ public partial class GameMgr {
 			second -= 1f;
 			skillmgr.irregularskill(18,0,0,0,pstat,barr,this,false);
 			for(int s=0;s<9;s++){
+				// Each live unit regains its hpr (自動回復) every second.
+				if(alive[s]){
+					pstat[s].hp += pstat[s].hpr;
+					if(pstat[s].hp>pstat[s].mhp){
+						pstat[s].hp = pstat[s].mhp;
+					}
+				}
 				if(skillmgr.irregularskill(17,s,0,0,pstat,barr,this,false)){
 					// The lasting damage of skill 237: a hundredth of max hp each second.
 					int d = pstat[s].mhp/100+1;
@@ -192,7 +199,7 @@ public partial class GameMgr {
 				dropitem();
 			}
 		}
-		while(nowexp()>=exptable[nowlv()]){
+		while(nowlv()<exptable.Length-1&&nowexp()>=exptable[nowlv()]){
 			nowlv(1);
 		}
 		wave++;
