@@ -1,4 +1,4 @@
-// Skill tables (issue 6). One row per skill id: target mode, value at level 1, value added per
+// Skill tables. One row per skill id: target mode, value at level 1, value added per
 // level, duration (or the number a rule reads there) at level 1, its growth per level, cooldown,
 // condition value, then skillmeta: kind, hook flag, active, condition type, condition flag.
 // The static constructor spreads each row over the 20 levels.
