@@ -9,46 +9,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-public class BattleJobTests : IDisposable
+public class BattleJobTests : JobTest
 {
-	readonly string dir = Path.Combine(Path.GetTempPath(), "battlejobs-" + Guid.NewGuid().ToString("N"));
-
-	public BattleJobTests()
-	{
-		Application.dataPath = dir;
-		functions.msound = null;
-		partyMgr.selectchar = 0;
-		partyMgr.chartoggle = false;
-		equipMgr.newarray = new ulong[5];
-		equipMgr.sellcheck = true;
-		TitleMgr.bannerView = null;
-		SceneManager.requested = null;
-		GameMgr.selectstage = 0;
-		GameMgr.selectstagelv = 0;
-		GameMgr.selectstagebaselv = 1;
-		UnityEngine.Random.InitState(7);
-	}
-
-	public void Dispose()
-	{
-		if (Directory.Exists(dir)) Directory.Delete(dir, true);
-	}
-
-	static void Saved(Action<functions> set)
-	{
-		functions f = new GameObject("prepare").AddComponent<functions>();
-		f.loadInit();
-		set(f);
-		f.save();
-	}
-
-	static functions Loaded()
-	{
-		functions f = new GameObject("check").AddComponent<functions>();
-		f.loadInit();
-		return f;
-	}
-
 	// nowskilllv: the rank (the normal attack's level) at bit 20, skills 1-4 five bits each below.
 	static int Skills(int rank, int s1, int s2, int s3, int s4)
 	{

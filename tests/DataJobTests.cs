@@ -8,45 +8,8 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class DataJobTests : IDisposable
+public class DataJobTests : JobTest
 {
-	readonly string dir = Path.Combine(Path.GetTempPath(), "datajobs-" + Guid.NewGuid().ToString("N"));
-
-	public DataJobTests()
-	{
-		Application.dataPath = dir;
-		functions.msound = null;
-		partyMgr.selectchar = 0;
-		partyMgr.chartoggle = false;
-		equipMgr.newarray = new ulong[5];
-		equipMgr.sellcheck = true;
-		TitleMgr.bannerView = null;
-		SceneManager.requested = null;
-		GameMgr.selectstage = 0;
-		GameMgr.selectstagelv = 0;
-		GameMgr.selectstagebaselv = 1;
-	}
-
-	public void Dispose()
-	{
-		if (Directory.Exists(dir)) Directory.Delete(dir, true);
-	}
-
-	static void Saved(Action<functions> set)
-	{
-		functions f = new GameObject("prepare").AddComponent<functions>();
-		f.loadInit();
-		set(f);
-		f.save();
-	}
-
-	static functions Loaded()
-	{
-		functions f = new GameObject("check").AddComponent<functions>();
-		f.loadInit();
-		return f;
-	}
-
 	// Item codes' high ints (bits 56-62 the id, then option bytes 0-3 as type*8+level).
 	const int Sword = 0x01 << 24;         // 剣: 攻撃＋12
 	const int Shield = 0x05 << 24;        // 盾: 防御＋12

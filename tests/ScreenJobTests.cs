@@ -10,45 +10,8 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
-public class ScreenJobTests : IDisposable
+public class ScreenJobTests : JobTest
 {
-	readonly string dir = Path.Combine(Path.GetTempPath(), "screenjobs-" + Guid.NewGuid().ToString("N"));
-
-	public ScreenJobTests()
-	{
-		Application.dataPath = dir;
-		functions.msound = null;
-		partyMgr.selectchar = 0;
-		partyMgr.chartoggle = false;
-		equipMgr.newarray = new ulong[5];
-		equipMgr.sellcheck = true;
-		TitleMgr.bannerView = null;
-		SceneManager.requested = null;
-	}
-
-	public void Dispose()
-	{
-		if (Directory.Exists(dir)) Directory.Delete(dir, true);
-	}
-
-	// A save made by the game's own code, with the given progress.
-	static void Saved(Action<functions> set)
-	{
-		functions f = new GameObject("prepare").AddComponent<functions>();
-		f.loadInit();
-		set(f);
-		f.save();
-	}
-
-	static functions Loaded()
-	{
-		functions f = new GameObject("check").AddComponent<functions>();
-		f.loadInit();
-		return f;
-	}
-
 	// 1 save/load
 
 	[Fact]
