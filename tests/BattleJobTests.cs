@@ -289,4 +289,14 @@ public class BattleJobTests : JobTest
 		Assert.All(gm.pstat.Skip(3).Where(u => u.id != 0), u => Assert.Equal(u.mhp, u.hp));
 		Assert.Equal(1, Loaded().nowterms[0]);
 	}
+
+	[Fact]
+	public void GoalsReachedInBattleEarnTheirTrophies()
+	{
+		// Level 10 reaches the first three level goals; the others stay hints.
+		Host h = Host.Run("stageselect", "nowlv:9", "save", "gamestart:0", "frames:61", "gototrophy");
+		Assert.Equal("3/226", h.Text("tcount"));
+		Assert.Equal("No3.レベル10達成", h.Text("tlist[2]/title"));
+		Assert.StartsWith("レベル15達成(10/15)", h.Text("nexthint"));
+	}
 }
