@@ -547,13 +547,12 @@ namespace Example
 			if (buttons.Length > 0) sb.AppendLine("buttons (+ interactable):" + buttons);
 			if (values.Length > 0) sb.AppendLine("sliders/toggles:" + values);
 			if (overlays.Length > 0) sb.AppendLine("overlays:" + overlays);
-			if (Manager != null && Manager.GetType().GetField("pstat")?.GetValue(Manager) is Array pstat)
+			if (Manager is GameMgr gm)
 			{
-				for (int i = 0; i < pstat.Length; i++)
+				for (int i = 0; i < gm.pstat.Length; i++)
 				{
-					object p = pstat.GetValue(i);
-					if (p == null) continue;
-					sb.AppendLine("slot " + i + ": id " + Get(p, "id") + " lv " + Get(p, "lv") + " hp " + Get(p, "hp") + "/" + Get(p, "mhp"));
+					Pstatus p = gm.pstat[i];
+					if (p != null) sb.AppendLine("slot " + i + ": id " + p.id + " lv " + p.lv + " hp " + p.hp + "/" + p.mhp);
 				}
 			}
 			if (Numbers.Count > 0)
@@ -561,11 +560,6 @@ namespace Example
 				sb.AppendLine("numbers shown: " + Numbers.Count + ": " + string.Join(" ", Numbers.Take(40).Select(Oneline)));
 			}
 			return sb.ToString();
-		}
-
-		static object Get(object o, string field)
-		{
-			return o.GetType().GetField(field)?.GetValue(o);
 		}
 
 		static void RowTexts(StringBuilder sb, string path, Transform t)
