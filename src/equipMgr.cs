@@ -1243,7 +1243,7 @@ public class equipMgr : functions {
 
 		}
 
-		for(int j=6;j<233;j++){
+		for(int j=6;j<234;j++){
 			nowequipitem[j*2]=(int)(this.esp[j].code >> 32);
 			nowequipitem[j*2+1]=(int)(this.esp[j].code & 0xffffffff);
 			// An empty slot is recognised by a zero high word alone. Clearing the low word too
