@@ -1107,7 +1107,8 @@ public class partyMgr : functions {
 		for(int i = 0;i<6;i++){
 			bool notfind =true;
 			for(int j = i;j<234;j++){
-				if(nowequipitem[476+index*12+i*2]==nowequipitem[j*2]&&
+				// The lock bit is ignored, as on the equipment screen.
+				if((nowequipitem[476+index*12+i*2]&0x7fffffff)==(nowequipitem[j*2]&0x7fffffff)&&
 						nowequipitem[476+index*12+i*2+1]==nowequipitem[j*2+1]){
 					int temp = 0;
 					temp = nowequipitem[i*2];			
