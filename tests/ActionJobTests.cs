@@ -10,7 +10,6 @@ using Xunit;
 
 public class ActionJobTests : JobTest
 {
-	const int Lock = int.MinValue;        // bit 63 of an item code, the high int's sign bit
 	static readonly Vector3 Shown = new Vector3(0f, 0f, 0f);
 
 	// An item code's high int: the id at bits 24-30, option bytes 0-2 (type*8+level) below it.
@@ -23,11 +22,8 @@ public class ActionJobTests : JobTest
 
 	static int Opt(int type, int level) => type * 8 + level;
 
-	static int Party(int a, int b, int c) => a << 16 | b << 8 | c;
 
-	static int Skills(int rank, int s1, int s2, int s3, int s4) => rank << 20 | s1 << 15 | s2 << 10 | s3 << 5 | s4;
 
-	static Transform Row(Host h, int k) => ((equipMgr)h.Manager).elist.transform.GetChild(k);
 
 	// The equipment rows as shown (each row's item id, by its sprite; its NEW text) and as saved.
 	static int[] RowIds(Host h) => Enumerable.Range(0, ((equipMgr)h.Manager).elist.transform.childCount)

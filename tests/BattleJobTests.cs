@@ -11,17 +11,6 @@ using Xunit;
 
 public class BattleJobTests : JobTest
 {
-	// nowskilllv: the rank (the normal attack's level) at bit 20, skills 1-4 five bits each below.
-	static int Skills(int rank, int s1, int s2, int s3, int s4)
-	{
-		return rank << 20 | s1 << 15 | s2 << 10 | s3 << 5 | s4;
-	}
-
-	static int Party(int a, int b, int c)
-	{
-		return a << 16 | b << 8 | c;
-	}
-
 	// Stage 0 at the difficulty given, started from stage select.
 	static Host Battle(int difficulty, params string[] steps)
 	{

@@ -14,12 +14,7 @@ public class DataJobTests : JobTest
 	const int Sword = 0x01 << 24;         // 剣: 攻撃＋12
 	const int Shield = 0x05 << 24;        // 盾: 防御＋12
 	const int Armour = 0x06 << 24;        // 鎧: 防御＋8, 体力＋40
-	const int Lock = int.MinValue;        // bit 63
 
-	static Transform Row(Host h, int k)
-	{
-		return ((equipMgr)h.Manager).elist.transform.GetChild(k);
-	}
 
 	// ---- issue 4: the rows' buttons and the view observer ----
 
