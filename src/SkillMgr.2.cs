@@ -84,13 +84,12 @@ public partial class SkillMgr {
                   atmp--;
                 } else {
                   pstat[a].tick[b] = 0;
+                  atmp = 0;
                   break;
                 }
               }
             }
-            // atmp only drops to 1 and never reaches 0 here, so the outer loop stops only by
-            // running through all 9 slots. The inner break leaves just the skill loop of that
-            // slot.
+            // atmp reaches 0 once the tick is cleared, so the outer loop stops there too.
             if (atmp <= 0) {
               break;
             }
@@ -115,6 +114,7 @@ public partial class SkillMgr {
                   atmp--;
                 } else {
                   pstat[a].tick[b] += skilldata[sskillid, pstat[sindex].slv[0] - 1, 2];
+                  atmp = 0;
                   break;
                 }
               }
@@ -142,7 +142,7 @@ public partial class SkillMgr {
         for (int a = 0; a < 9; a++) {
           for (int b = 0; b < 5; b++) {
             if (((tindex >> 8 - a) % 2) == 1 && skillmeta[GameMgr.SkillID[pstat[a].id, b], 2] == 1 && pstat[a].tick[b] > 0 && skillmeta[GameMgr.SkillID[pstat[a].id, b], 1] != 1) {
-              pstat[a].tick[b] += skilldata[sskillid, pstat[sindex].slv[0] - 1, 2];
+              pstat[a].tick[b] += skilldata[sskillid, pstat[sindex].slv[4] - 1, 2];
             }
           }
         }
@@ -659,8 +659,8 @@ public partial class SkillMgr {
       }
     }
     if (id == 9) {
-      if (skilldata[sskillid, 0, 0] != 5 && issingletarget(sskillid) && skilldata[sskillid, 0, 1] < 0 && (tindex & 448) > 0 && sindex < 3
-        || (tindex & 63) > 0 && sindex >= 3) {
+      if (skilldata[sskillid, 0, 0] != 5 && issingletarget(sskillid) && skilldata[sskillid, 0, 1] < 0 && ((tindex & 448) > 0 && sindex < 3
+        || (tindex & 63) > 0 && sindex >= 3)) {
         for (int a = 0; a < 9; a++) {
           if (pstat[a].id == 10 && pstat[a].slv[4] > 0) {
             if ((sindex < 3 && a < 3) || (sindex >= 3 && a >= 3)) {
@@ -746,7 +746,7 @@ public partial class SkillMgr {
         }
         // Picks a random allied skill whose meta column 1 is below 100 and whose kind is 1, then
         // casts it with this caster's level. The cooldown tick is reset only when a cast happens.
-        atmp = UnityEngine.Random.Range(0, atmp + 1);
+        atmp = UnityEngine.Random.Range(0, atmp);
         for (int a = 0; a < 9; a++) {
           for (int b = 0; b < 4; b++) {
             if (pstat[a].id != 0 && skillmeta[GameMgr.SkillID[pstat[a].id, b + 1], 1] < 100 && pstat[a].slv[b + 1] > 0 && skillmeta[GameMgr.SkillID[pstat[a].id, b + 1], 2] == 1) {

@@ -146,8 +146,9 @@ public partial class SkillMgr
         {
             // Use conditions come from skillmeta[id,3]. When it is 0, the unit with id
             // skilldata[id,lv,4] must be present. When it is 1, HP percent is compared to
-            // skilldata[id,lv,4]: at or below it when skillmeta[id,4] is 1, at or above it
-            // otherwise. For example, a threshold of 30 with 40/100 HP blocks the first form.
+            // skilldata[id,lv,4]: at or above it when skillmeta[id,4] is 1, at or below it
+            // otherwise, as the skill texts read it. For example, a threshold of 30 with 40/100 HP
+            // blocks the second form.
             if(SkillMgr.skillmeta[id,3]==0&&!findid((int)SkillMgr.skilldata[id,lv,4],chin,pstat))
             {
                 return;

@@ -112,6 +112,45 @@ public class BattleJobTests : JobTest
 		Assert.Equal(3600f, p[0].tick[3]);
 	}
 
+	[Fact]
+	public void Skills150And151ChangeOneRunningCooldownAmongTheirTargets()
+	{
+		Saved(f => { f.nowparty(Party(8, 10, 42), true); f.nowskilllv[8] = Skills(1, 1, 1, 1, 0); });
+		Host h = Battle(0);
+		GameMgr gm = (GameMgr)h.Manager;
+		Pstatus[] p = gm.pstat;
+		SkillMgr sm = new SkillMgr();
+		void Running() { foreach (Pstatus u in p) for (int b = 0; b < 5; b++) u.tick[b] = 500f; }
+		int Mask(int from, int to) => Enumerable.Range(from, to - from).Where(i => p[i].id != 0).Sum(i => 256 >> i);
+		int Changed() => p.Sum(u => u.tick.Count(t => t != 500f));
+		for (int round = 0; round < 5; round++)
+		{
+			// 8's skill 150 on both allies ends one of their cooldowns.
+			Running();
+			sm.irregularskill(2, Mask(1, 3), 0, 150, p, new BuffArray(), gm, true);
+			Assert.Equal(1, Changed());
+			// 10's attack 151 on every enemy delays one of theirs.
+			Running();
+			sm.irregularskill(2, Mask(3, 9), 1, 151, p, new BuffArray(), gm, false);
+			Assert.Equal(1, Changed());
+		}
+	}
+
+	[Fact]
+	public void AnEnemysHealStaysOnItsSideBesideUnit10()
+	{
+		Host h = Host.Run("Main");
+		GameMgr gm = (GameMgr)h.Manager;
+		Pstatus[] p = gm.pstat;
+		// Unit 10 with its fourth skill turns only a single harmful skill on its own side around.
+		p[4].id = 10;
+		p[4].slv[4] = 1;
+		foreach (Pstatus u in p) u.hp = u.id == 0 ? 0 : 1;
+		new SkillMgr().skills(3, 0, 3, p, new BuffArray(), gm, 0);
+		Assert.All(p.Take(3), u => Assert.Equal(1, u.hp));
+		Assert.InRange(p[3].hp, 2, p[3].mhp);
+	}
+
 	// 11 / issue 7: the fight in scene Main
 
 	[Fact]
