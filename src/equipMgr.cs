@@ -846,8 +846,11 @@ public class equipMgr : functions {
 		int h=0;
 		int l=0;
 		if(ov1current==maincurrent){
-			// If the inventory is full, pushitem returns 235 and esp[235] is indexed.
+			// If the inventory is full, pushitem returns 235 and the item stays equipped.
 			h=pushitem(nowequipitem[ov1current*2],nowequipitem[ov1current*2+1]);
+			if(h==235){
+				return;
+			}
 			esp[h].setparam(esp[ov1current].code,getEquipitemID(esp[ov1current].code));
 			nowequipitem[ov1current*2]=0;
 			nowequipitem[ov1current*2+1]=0;
@@ -1237,6 +1240,10 @@ public class equipMgr : functions {
 						esp.setparam(this.esp[i].code,getEquipitemID(this.esp[i].code));
 						this.esp[i].setparam(this.esp[i-1].code,getEquipitemID(this.esp[i-1].code));
 						this.esp[i-1].setparam(esp.code,getEquipitemID(esp.code));
+						if((newarray[(i)/64] >> ((i)%64))%2!=(newarray[(i-1)/64] >> ((i-1)%64))%2){
+							newarray[(i)/64] ^= 1uL << (i % 64);
+							newarray[(i-1)/64] ^= 1uL << ((i-1) % 64);
+						}
 					}
 				}
 			}

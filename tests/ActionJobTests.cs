@@ -349,6 +349,18 @@ public class ActionJobTests : JobTest
 	}
 
 	[Fact]
+	public void WornItemStaysOnWhenTheBagIsFull()
+	{
+		int sword = Item(1, Opt(3, 0)), shield = Item(5, Opt(4, 0));
+		Saved(f => { f.nowequipitem[0] = sword; for (int k = 0; k < 228; k++) f.nowequipitem[12 + 2 * k] = shield; });
+		Host h = Host.Run("equip", "selecteq:0", "showov1", "selectchange:0", "equipitem");
+		equipMgr m = (equipMgr)h.Manager;
+		Assert.Equal(sword, m.nowequipitem[0]);
+		Assert.Equal(228, m.nowequipitem.Skip(12).Take(456).Count(v => v == shield));
+		Assert.Equal("装備を解除する", h.Text("eqbuttontext"));
+	}
+
+	[Fact]
 	public void PowerUpRaisesTheLowestOptionForSumSquaredTimesTheRarityCost()
 	{
 		// ★C 剣: 攻撃 lv2, 体力 lv1, 装備入手率 lv2 (sum 5: 25 x 10000); ★E 盾 with 防御 at its cap of 4.
