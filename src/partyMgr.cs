@@ -194,7 +194,7 @@ public class partyMgr : functions {
 		charlist.Clear();
 		for(int i = 0;i<128;i++){
 			// Id 0 is the empty slot, and ids flagged in GameMgr.nochar are never listed.
-			if(i== 0||!GameMgr.nochar[i]){
+			if(i== 0||GameMgr.nochar[i]){
 				continue;
 			}
 			// Unlock flags are 32 per int, stored in reverse word order. Id i is bit i%32 of word

@@ -148,6 +148,7 @@ public class DataJobTests : JobTest
 			f.nowlv(8, true);
 			f.nowhart(2, true);
 			f.nowequipitem[0] = Sword | 0x1A << 16 | 0x09 << 8;
+			f.nowequipitem[1] = int.MinValue;    // a fourth option, 金額増加 lv1, in the low int's sign bit
 			f.nowequipitem[2] = Shield | 0x9B << 16;
 		});
 		Host h = Host.Run("party");
