@@ -536,10 +536,14 @@ public class functions: MonoBehaviour
 		return false;
 	}
 
+	private AudioSource _sound;
+
 	public void clickse()
 	{
-		// Adds a new AudioSource on every click, and none are removed.
-		AudioSource _sound= base.gameObject.AddComponent<AudioSource>();
+		// The AudioSource is added on the first click and kept for the later ones.
+		if(_sound==null){
+			_sound= base.gameObject.AddComponent<AudioSource>();
+		}
 		// The volume is taken from the low three decimal digits of the low 20 bits, then scaled by
 		// 0.01. The default 30030 gives 30 → 0.30.
 		_sound.volume=((nowsoundvolume&0x0fffff) % 1000)*0.01f;
