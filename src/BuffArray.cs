@@ -7,7 +7,7 @@ public class BuffArray {
 	public Buff[,] buffskillstat = new Buff[9,5];
 
 	public BuffArray(){
-		for(int i=0;i<45;i++){
+		for(int i=0;i<buffskillstat.Length;i++){
 			buffskillstat[i/5,i%5]=new Buff();
 		}
 	}

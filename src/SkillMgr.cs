@@ -138,7 +138,7 @@ public partial class SkillMgr
                 }
                 else
                 {
-                    subject.tick[sklindex]=(float)SkillMgr.skilldata[id,lv,3];
+                    subject.tick[sklindex]=SkillMgr.skilldata[id,lv,3];
                 }
             }
         }
@@ -149,7 +149,7 @@ public partial class SkillMgr
             // skilldata[id,lv,4]: at or above it when skillmeta[id,4] is 1, at or below it
             // otherwise, as the skill texts read it. For example, a threshold of 30 with 40/100 HP
             // blocks the second form.
-            if(SkillMgr.skillmeta[id,3]==0&&!findid((int)SkillMgr.skilldata[id,lv,4],chin,pstat))
+            if(SkillMgr.skillmeta[id,3]==0&&!findid(SkillMgr.skilldata[id,lv,4],chin,pstat))
             {
                 return;
             }
@@ -300,7 +300,7 @@ public partial class SkillMgr
                                     // 1 HP. For example, hp 300 gives damage -299.
                                     if(irregularskill(20,i,chin,id,pstat,barr,maintl,sklindex!=0)&&-damage>=target.hp)
                                     {
-                                        damage=-1*target.hp+1;
+                                        damage=-target.hp+1;
                                     }
                                     // Irregular case 15 sends a heal to an opposing unit with id
                                     // 15 and slv[4] set. That unit receives the full amount and
@@ -316,8 +316,8 @@ public partial class SkillMgr
                                                 {
                                                     pstat[k].hp+=(int)damage;
                                                     maintl.putdt(pstat[k]._x,pstat[k]._y,subject.isufo?Random.Range(36,40):maintl.EffectID[subject.id,sklindex],(int)damage,critical,k);
-                                                    target.hp+=-1*((int)damage/2);
-                                                    maintl.putdt(target._x,target._y,subject.isufo?Random.Range(36,40):20,-1*((int)damage/2),critical,k);
+                                                    target.hp-=(int)damage/2;
+                                                    maintl.putdt(target._x,target._y,subject.isufo?Random.Range(36,40):20,-((int)damage/2),critical,k);
                                                 }
                                             }
                                         }
@@ -502,9 +502,9 @@ public partial class SkillMgr
                 {
                     // Reflected harm to the user is capped just below half of current HP. At hp
                     // 100, a -80 reflection becomes -49.
-                    if(selfdamage<0&&subject.hp/2<-1*selfdamage)
+                    if(selfdamage<0&&subject.hp/2<-selfdamage)
                     {
-                      selfdamage = -1 * (subject.hp / 2) + 1;
+                      selfdamage = -(subject.hp / 2) + 1;
                     }
                     subject.hp+=selfdamage;
                     maintl.putdtt(subject._x,subject._y,string.Empty+selfdamage,selfdamage>0?maintl.TextPrefab2:maintl.TextPrefab);
@@ -532,7 +532,7 @@ public partial class SkillMgr
                         }
                         else
                         {
-                            subject.tick[sklindex]=(float)SkillMgr.skilldata[id,lv,3];
+                            subject.tick[sklindex]=SkillMgr.skilldata[id,lv,3];
                         }
                         for(int i=0;i<9;i++)
                         {

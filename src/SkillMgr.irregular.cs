@@ -303,10 +303,10 @@ public partial class SkillMgr {
               if (sindex < 3 && (barr.buffskillstat[a, b].enemyid & 63) > 0) {
                 // Flips the sign of a positive buff that reaches the caster's opposing team (the
                 // 63 bits when the caster is in slots 0 to 2), so the bonus becomes a penalty.
-                barr.buffskillstat[a, b].tval = -1 * barr.buffskillstat[a, b].tval;
+                barr.buffskillstat[a, b].tval = -barr.buffskillstat[a, b].tval;
               }
               if (sindex >= 3 && (barr.buffskillstat[a, b].enemyid & 448) > 0) {
-                barr.buffskillstat[a, b].tval = -1 * barr.buffskillstat[a, b].tval;
+                barr.buffskillstat[a, b].tval = -barr.buffskillstat[a, b].tval;
               }
             }
           }
@@ -459,16 +459,16 @@ public partial class SkillMgr {
         return false;
       }
       if (pstat[sindex].id == 38 && sskillid == 226 && pstat[sindex].slv[4] > 0) {
-        int ren = 0;
+        int livefoes = 0;
         for (int a = 0; a < 9; a++) {
           if (pstat[a].hp > 0 && pstat[a].id != 0 && ((sindex < 3 && a >= 3) || (sindex >= 3 && a < 3))) {
-            ren++;
+            livefoes++;
           }
         }
-        if (ren > 1) {
+        if (livefoes > 1) {
           // The bonus is the square of the number of live opposing units. For example, 3 live foes
           // give 9. With a single foe, skilladdforce keeps its prior value.
-          skilladdforce = ren * ren;
+          skilladdforce = livefoes * livefoes;
         }
         return false;
       }
@@ -497,9 +497,9 @@ public partial class SkillMgr {
               // from the allied id-21 unit, and the caster survives. The same amount goes to resp
               // as a percent of the caster's max health.
               pstat[a].hp = pstat[a].hp - (int)((0.1f - (pstat[sindex].slv[4] / 250f - 0.004f)) * pstat[a].mhp);
-              int tmpthr = pstat[sindex].slv[4] - 1;
+              int lvindex = pstat[sindex].slv[4] - 1;
               maintl.resp(sindex, (int)(100 * ((0.1f - (pstat[sindex].slv[4] / 250f - 0.004f)) * pstat[a].mhp) / pstat[sindex].mhp), pstat, pstat[sindex].diff > 4);
-              skills(184, tmpthr, sindex, pstat, barr, maintl, 4);
+              skills(184, lvindex, sindex, pstat, barr, maintl, 4);
               return true;
             }
           }
@@ -607,7 +607,7 @@ public partial class SkillMgr {
         return true;
       }
       if (pstat[sindex].id == 58 && sskillid == 206 && pstat[sindex].slv[4] > 0) {
-        int atmp = (int)(1 * skilldata[sskillid, pstat[sindex].slv[4] - 1, 1] * (1 - 1.0f * pstat[sindex].hp / pstat[sindex].mhp));
+        int atmp = (int)(skilldata[sskillid, pstat[sindex].slv[4] - 1, 1] * (1 - 1.0f * pstat[sindex].hp / pstat[sindex].mhp));
         barr.setdata(4, sindex, skilldata[sskillid, pstat[sindex].slv[4] - 1, 2], skillmeta[sskillid, 0], atmp,
           skillmeta[sskillid, 2], skillmeta[sskillid, 3], skillmeta[sskillid, 4], skilldata[sskillid, pstat[sindex].slv[4] - 1, 4], (ushort)tindex);
         return true;
@@ -764,7 +764,7 @@ public partial class SkillMgr {
         }
       }
       if (pstat[sindex].id == 14 && sskillid == 233 && pstat[sindex].slv[2] > 0) {
-        int rennum = 0, rentarg = 0, normal = 0;
+        int rennum = 0, rentarg = 0, freeslot = 0;
         // The cooldown is set before the checks, so it is spent even when nothing is summoned.
         pstat[sindex].tick[2] = skilldata[sskillid, pstat[sindex].slv[2] - 1, 3];
         for (int a = 3; a < 9; a++) {
@@ -779,7 +779,7 @@ public partial class SkillMgr {
             if (pstat[a].deathcount == 0) {
               // The assignment is overwritten each time, so the highest free slot with deathcount
               // 0 wins. Because slots start at 3, a value of 0 means none was found.
-              normal = a;
+              freeslot = a;
             }
           }
         }
@@ -790,13 +790,13 @@ public partial class SkillMgr {
         }
         if (sindex < 3) {
           if (rennum >= 1 && rentarg <= 2) {
-            if (normal != 0) {
+            if (freeslot != 0) {
               // The caster on the 0 to 2 side summons id 62 with the stage's level and trophy
               // parameters. The other side uses the caster's own level and empty arrays. enemyIArr
               // is indexed from slot 3.
-              pstat[normal].setparam(62, maintl.nowlv(), GameMgr.unitstatus, new int[63], maintl.gettrophyparam(), new int[9, 63], 0, maintl.StageTable[1],
-                normal, true, maintl.nowskilllv[sindex]);
-              maintl.enemyIArr[normal - 3].sprite = maintl.CharSprite[62];
+              pstat[freeslot].setparam(62, maintl.nowlv(), GameMgr.unitstatus, new int[63], maintl.gettrophyparam(), new int[9, 63], 0, maintl.StageTable[1],
+                freeslot, true, maintl.nowskilllv[sindex]);
+              maintl.enemyIArr[freeslot - 3].sprite = maintl.CharSprite[62];
             } else {
               for (int i = 3; i < 9; i++) {
                 if (pstat[i].hp < 1 || pstat[i].id == 0) {
@@ -811,9 +811,9 @@ public partial class SkillMgr {
           return false;
         } else {
           if (rennum >= 1 && rentarg <= 2) {
-            if (normal != 0) {
-              pstat[normal].setparam(63, pstat[sindex].lv, GameMgr.unitstatus, new int[63], new int[63], new int[9, 63], 0, maintl.StageTable[1], normal, true, 0);
-              maintl.enemyIArr[normal - 3].sprite = maintl.CharSprite[63];
+            if (freeslot != 0) {
+              pstat[freeslot].setparam(63, pstat[sindex].lv, GameMgr.unitstatus, new int[63], new int[63], new int[9, 63], 0, maintl.StageTable[1], freeslot, true, 0);
+              maintl.enemyIArr[freeslot - 3].sprite = maintl.CharSprite[63];
             } else {
               for (int i = 3; i < 9; i++) {
                 if (pstat[i].hp < 1 || pstat[i].id == 0) {
@@ -828,7 +828,7 @@ public partial class SkillMgr {
         }
       }
       if (pstat[sindex].id == 52 && sskillid == 234 && pstat[sindex].slv[4] > 0) {
-        int rennum = 0, rentarg = 0, normal = 0;
+        int rennum = 0, rentarg = 0, freeslot = 0;
         // Same summon rule as above, using tick 4 and summoning ids 64 and 65.
         pstat[sindex].tick[4] = skilldata[sskillid, pstat[sindex].slv[4] - 1, 3];
         for (int a = 3; a < 9; a++) {
@@ -840,7 +840,7 @@ public partial class SkillMgr {
           }
           if (pstat[a].id == 0 || pstat[a].hp < 1) {
             if (pstat[a].deathcount == 0) {
-              normal = a;
+              freeslot = a;
             }
           }
         }
@@ -849,10 +849,10 @@ public partial class SkillMgr {
         }
         if (sindex < 3) {
           if (rennum >= 1 && rentarg <= 2) {
-            if (normal != 0) {
-              pstat[normal].setparam(64, maintl.nowlv(), GameMgr.unitstatus, new int[63], maintl.gettrophyparam(), new int[9, 63], 0, maintl.StageTable[1],
-                normal, true, maintl.nowskilllv[sindex]);
-              maintl.enemyIArr[normal - 3].sprite = maintl.CharSprite[64];
+            if (freeslot != 0) {
+              pstat[freeslot].setparam(64, maintl.nowlv(), GameMgr.unitstatus, new int[63], maintl.gettrophyparam(), new int[9, 63], 0, maintl.StageTable[1],
+                freeslot, true, maintl.nowskilllv[sindex]);
+              maintl.enemyIArr[freeslot - 3].sprite = maintl.CharSprite[64];
             } else {
               for (int i = 3; i < 9; i++) {
                 if (pstat[i].hp < 1 || pstat[i].id == 0) {
@@ -866,9 +866,9 @@ public partial class SkillMgr {
           return false;
         } else {
           if (rennum >= 1 && rentarg <= 2) {
-            if (normal != 0) {
-              pstat[normal].setparam(65, pstat[sindex].lv, GameMgr.unitstatus, new int[63], new int[63], new int[9, 63], 0, maintl.StageTable[1], normal, true, 0);
-              maintl.enemyIArr[normal - 3].sprite = maintl.CharSprite[65];
+            if (freeslot != 0) {
+              pstat[freeslot].setparam(65, pstat[sindex].lv, GameMgr.unitstatus, new int[63], new int[63], new int[9, 63], 0, maintl.StageTable[1], freeslot, true, 0);
+              maintl.enemyIArr[freeslot - 3].sprite = maintl.CharSprite[65];
             } else {
               for (int i = 3; i < 9; i++) {
                 if (pstat[i].hp < 1 || pstat[i].id == 0) {

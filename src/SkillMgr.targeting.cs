@@ -24,7 +24,7 @@ public partial class SkillMgr
         {
             for (int j = 0; j < 9; j++)
             {
-                if (-1 * tid == pstat[j].id && pstat[j].hp > 0)
+                if (-tid == pstat[j].id && pstat[j].hp > 0)
                 {
                     return true;
                 }
@@ -252,7 +252,7 @@ public partial class SkillMgr
     /// <summary>
     /// Returns the target bit mask for mode dir as seen from actor slot chin. Single-target modes
     /// give one bit and group modes several. The result is 0 when nothing qualifies or dir is not
-    /// handled. tval is negated for any slot where functions.isbad reports code 0x26, and the
+    /// handled. tval is negated for any slot where functions.isbad reports code 38, and the
     /// hidden, mover and guard tests below depend on that per-slot sign.
     /// </summary>
     public ushort searchenemy(int chin, int dir, Pstatus[] pstat, BuffArray barr, int tval)
@@ -260,12 +260,12 @@ public partial class SkillMgr
         int i = 0;
         // Starts with all nine slots set; dead and empty slots are cleared in the scan below.
         ushort mask = 0x1ff;
-        // Slots with code 0x27 whose signed tval is negative; most modes drop them.
+        // Slots with code 39 whose signed tval is negative; most modes drop them.
         ushort hidden = 0;
-        // Slots on the actor's side holding id 0x2f for which ismoveksm4 holds and whose signed
+        // Slots on the actor's side holding id 47 for which ismoveksm4 holds and whose signed
         // tval is positive.
         ushort movers = 0;
-        // Slots with ids 0x3e-0x41 whose signed tval is negative; which two ids count depends on
+        // Slots with ids 62-65 whose signed tval is negative; which two ids count depends on
         // the actor's side.
         ushort guards = 0;
         // Mode 13 is handled before the scan. It gathers downed, non-empty slots whose deathcount
@@ -295,13 +295,13 @@ public partial class SkillMgr
             {
                 mask = (ushort)(mask & ~(0x100 >> i));
             }
-            // The ternary flips tval's sign for a slot under code 0x26, so the same slot can count
+            // The ternary flips tval's sign for a slot under code 38, so the same slot can count
             // as hidden for one sign of tval and not for the other.
-            if (functions.isbad(pstat, i, 0x27, barr) && (((functions.isbad(pstat, i, 0x26, barr) ? -tval : tval)) < 0))
+            if (functions.isbad(pstat, i, 39, barr) && (((functions.isbad(pstat, i, 38, barr) ? -tval : tval)) < 0))
             {
                 hidden = (ushort)(hidden | (0x100 >> i));
             }
-            if ((pstat[i].id == 0x2f) && this.ismoveksm4(i, 0, pstat, barr) && (((functions.isbad(pstat, i, 0x26, barr) ? -tval : tval)) > 0))
+            if ((pstat[i].id == 47) && this.ismoveksm4(i, 0, pstat, barr) && (((functions.isbad(pstat, i, 38, barr) ? -tval : tval)) > 0))
             {
                 if (((chin < 3) && (i < 3)) || ((chin >= 3) && (i >= 3)))
                 {
@@ -309,10 +309,10 @@ public partial class SkillMgr
                 }
             }
             // Guard bits can come from either side; the actor's side only decides which ids count:
-            // 0x3e and 0x40 for an actor in slots 0-2, and 0x3f and 0x41 otherwise.
-            if ((pstat[i].id >= 0x3e) && (pstat[i].id <= 0x41) && ((functions.isbad(pstat, i, 0x26, barr) ? -tval : tval)) < 0)
+            // 62 and 64 for an actor in slots 0-2, and 63 and 65 otherwise.
+            if ((pstat[i].id >= 62) && (pstat[i].id <= 65) && ((functions.isbad(pstat, i, 38, barr) ? -tval : tval)) < 0)
             {
-                if (((chin < 3) && ((pstat[i].id == 0x3e) || (pstat[i].id == 0x40))) || ((chin >= 3) && ((pstat[i].id == 0x3f) || (pstat[i].id == 0x41))))
+                if (((chin < 3) && ((pstat[i].id == 62) || (pstat[i].id == 64))) || ((chin >= 3) && ((pstat[i].id == 63) || (pstat[i].id == 65))))
                 {
                     guards = (ushort)(guards | (0x100 >> i));
                 }
@@ -456,7 +456,7 @@ public partial class SkillMgr
         {
             mask = (ushort)(mask & ~hidden);
             mask = (ushort)(mask & ~movers);
-            mask = (ushort)(mask & ~((ushort)(((ushort)(256 >> chin)))));
+            mask = (ushort)(mask & ~((ushort)(256 >> chin)));
             mask = (ushort)(mask & ~guards);
             if (chin < 3)
             {
@@ -522,7 +522,7 @@ public partial class SkillMgr
         // or guards.
         if (dir == 9)
         {
-            mask = (ushort)(mask & ~((ushort)(((ushort)(256 >> chin)))));
+            mask = (ushort)(mask & ~((ushort)(256 >> chin)));
             mask = (ushort)(mask & ~movers);
             mask = (ushort)(mask & ~guards);
             if ((hidden & mask) > 0)
@@ -550,14 +550,14 @@ public partial class SkillMgr
         if (dir == 10)
         {
             mask = (ushort)(mask & ~hidden);
-            mask = (ushort)(mask & ~((ushort)(((ushort)(256 >> chin)))));
+            mask = (ushort)(mask & ~((ushort)(256 >> chin)));
             return mask;
         }
         // Mode 11: one random slot from mode 10's set, with guards removed.
         if (dir == 11)
         {
             mask = (ushort)(mask & ~hidden);
-            mask = (ushort)(mask & ~((ushort)(((ushort)(256 >> chin)))));
+            mask = (ushort)(mask & ~((ushort)(256 >> chin)));
             mask = (ushort)(mask & ~guards);
             if (this.bitCount(mask) <= 1)
             {
@@ -580,7 +580,7 @@ public partial class SkillMgr
         if (dir == 12)
         {
             mask = (ushort)(mask & ~hidden);
-            mask = (ushort)(mask & ~((ushort)(((ushort)(256 >> chin)))));
+            mask = (ushort)(mask & ~((ushort)(256 >> chin)));
             if (chin < 3)
             {
                 return (ushort)(mask & 0x1c0);
@@ -598,7 +598,7 @@ public partial class SkillMgr
         }
         // Modes 20 to 26 keep the visible live slots on one side that hold one fighter id: 20, 21
         // and 22 take ids 5, 2 and 13 on the actor's side, 24 and 23 take id 14 on the own and
-        // opposite side, and 26 and 25 do the same for id 0x37.
+        // opposite side, and 26 and 25 do the same for id 55.
         if (dir == 20)
         {
             mask = (ushort)(mask & ~hidden);
@@ -614,7 +614,7 @@ public partial class SkillMgr
             {
                 if (pstat[i].id != 5)
                 {
-                    mask = (ushort)(mask & ~((ushort)(((ushort)(256 >> i)))));
+                    mask = (ushort)(mask & ~((ushort)(256 >> i)));
                 }
             }
             // Mode 20 always adds the actor's own bit, whatever its id or health.
@@ -635,7 +635,7 @@ public partial class SkillMgr
             {
                 if (pstat[i].id != 2)
                 {
-                    mask = (ushort)(mask & ~((ushort)(((ushort)(256 >> i)))));
+                    mask = (ushort)(mask & ~((ushort)(256 >> i)));
                 }
             }
             return mask;
@@ -655,7 +655,7 @@ public partial class SkillMgr
             {
                 if (pstat[i].id != 13)
                 {
-                    mask = (ushort)(mask & ~((ushort)(((ushort)(256 >> i)))));
+                    mask = (ushort)(mask & ~((ushort)(256 >> i)));
                 }
             }
             return mask;
@@ -675,7 +675,7 @@ public partial class SkillMgr
             {
                 if (pstat[i].id != 14)
                 {
-                    mask = (ushort)(mask & ~((ushort)(((ushort)(256 >> i)))));
+                    mask = (ushort)(mask & ~((ushort)(256 >> i)));
                 }
             }
             return mask;
@@ -695,7 +695,7 @@ public partial class SkillMgr
             {
                 if (pstat[i].id != 14)
                 {
-                    mask = (ushort)(mask & ~((ushort)(((ushort)(256 >> i)))));
+                    mask = (ushort)(mask & ~((ushort)(256 >> i)));
                 }
             }
             return mask;
@@ -713,9 +713,9 @@ public partial class SkillMgr
             }
             for (i = 0; i < 9; i++)
             {
-                if (pstat[i].id != 0x37)
+                if (pstat[i].id != 55)
                 {
-                    mask = (ushort)(mask & ~((ushort)(((ushort)(256 >> i)))));
+                    mask = (ushort)(mask & ~((ushort)(256 >> i)));
                 }
             }
             return mask;
@@ -733,9 +733,9 @@ public partial class SkillMgr
             }
             for (i = 0; i < 9; i++)
             {
-                if (pstat[i].id != 0x37)
+                if (pstat[i].id != 55)
                 {
-                    mask = (ushort)(mask & ~((ushort)(((ushort)(256 >> i)))));
+                    mask = (ushort)(mask & ~((ushort)(256 >> i)));
                 }
             }
             return mask;
@@ -751,10 +751,10 @@ public partial class SkillMgr
     /// </summary>
     public bool isskillwait(int enemyid, int chin, int id, Pstatus[] pstat, BuffArray barr, GameMgr maintl, int sklindex)
     {
-        // Ids 0xe9-0xeb wait only when all six slots 3-8 hold live fighters and fewer than two of
-        // them have ids 0x3e-0x43. Otherwise they skip the checks below and end at the final
+        // Ids 233-235 wait only when all six slots 3-8 hold live fighters and fewer than two of
+        // them have ids 62-67. Otherwise they skip the checks below and end at the final
         // false.
-        if (((id == 0xe9) || (id == 0xea)) || (id == 0xeb))
+        if (((id == 233) || (id == 234)) || (id == 235))
         {
             int aliveCount = 0;
             int specialCount = 0;
@@ -764,7 +764,7 @@ public partial class SkillMgr
                 {
                     aliveCount++;
                 }
-                if ((pstat[i].id >= 0x3e) && (pstat[i].id <= 0x43) && (pstat[i].hp > 0))
+                if ((pstat[i].id >= 62) && (pstat[i].id <= 67) && (pstat[i].hp > 0))
                 {
                     specialCount++;
                 }
@@ -774,15 +774,15 @@ public partial class SkillMgr
                 return true;
             }
         }
-        // Skill 170 waits unless some entry naming the opposite side has code 0x27 or an active
-        // code 2-29 with positive tval. Code 0x27 counts even when isact is not 1.
+        // Skill 170 waits unless some entry naming the opposite side has code 39 or an active
+        // code 2-29 with positive tval. Code 39 counts even when isact is not 1.
         if (id == 170)
         {
             for (int j = 0; j < 9; j++)
             {
                 for (int m = 0; m < 5; m++)
                 {
-                    if (((barr.buffskillstat[j, m].tstat == 0x27) || ((((barr.buffskillstat[j, m].tstat > 1) && (barr.buffskillstat[j, m].tstat < 30)) && (barr.buffskillstat[j, m].tval > 0)) && (barr.buffskillstat[j, m].isact == 1))) && (((chin < 3) && ((barr.buffskillstat[j, m].enemyid & 0x3f) > 0)) || ((chin >= 3) && ((barr.buffskillstat[j, m].enemyid & 0x1c0) > 0))))
+                    if (((barr.buffskillstat[j, m].tstat == 39) || ((((barr.buffskillstat[j, m].tstat > 1) && (barr.buffskillstat[j, m].tstat < 30)) && (barr.buffskillstat[j, m].tval > 0)) && (barr.buffskillstat[j, m].isact == 1))) && (((chin < 3) && ((barr.buffskillstat[j, m].enemyid & 0x3f) > 0)) || ((chin >= 3) && ((barr.buffskillstat[j, m].enemyid & 0x1c0) > 0))))
                     {
                         return false;
                     }
@@ -790,15 +790,15 @@ public partial class SkillMgr
             }
             return true;
         }
-        // Skill 0xa9 waits unless an active entry with a code from 30 to 37 names a slot on the
+        // Skill 169 waits unless an active entry with a code from 30 to 37 names a slot on the
         // actor's side.
-        if (id == 0xa9)
+        if (id == 169)
         {
             for (int j = 0; j < 9; j++)
             {
                 for (int m = 0; m < 5; m++)
                 {
-                    if (((barr.buffskillstat[j, m].tstat >= 30) && (barr.buffskillstat[j, m].tstat < 0x26)) && (barr.buffskillstat[j, m].isact == 1))
+                    if (((barr.buffskillstat[j, m].tstat >= 30) && (barr.buffskillstat[j, m].tstat < 38)) && (barr.buffskillstat[j, m].isact == 1))
                     {
                         if ((chin < 3) && ((barr.buffskillstat[j, m].enemyid & 0x1c0) > 0))
                         {
@@ -813,9 +813,9 @@ public partial class SkillMgr
             }
             return true;
         }
-        // Skills 0xa4 and 0xa5 wait unless an active entry on the actor's side has either a code
+        // Skills 164 and 165 wait unless an active entry on the actor's side has either a code
         // 2-29 with negative tval or any code 30-37.
-        if ((id == 0xa4) || (id == 0xa5))
+        if ((id == 164) || (id == 165))
         {
             for (int j = 0; j < 9; j++)
             {
@@ -832,7 +832,7 @@ public partial class SkillMgr
                             return false;
                         }
                     }
-                    if (((barr.buffskillstat[j, m].tstat >= 30) && (barr.buffskillstat[j, m].tstat < 0x26)) && (barr.buffskillstat[j, m].isact == 1))
+                    if (((barr.buffskillstat[j, m].tstat >= 30) && (barr.buffskillstat[j, m].tstat < 38)) && (barr.buffskillstat[j, m].isact == 1))
                     {
                         if ((chin < 3) && ((barr.buffskillstat[j, m].enemyid & 0x1c0) > 0))
                         {
@@ -847,9 +847,9 @@ public partial class SkillMgr
             }
             return true;
         }
-        // Skill 0xa7 waits unless an active code 2-29 entry with positive tval names the opposite
+        // Skill 167 waits unless an active code 2-29 entry with positive tval names the opposite
         // side.
-        if (id == 0xa7)
+        if (id == 167)
         {
             for (int j = 0; j < 9; j++)
             {
@@ -867,9 +867,9 @@ public partial class SkillMgr
             }
             return true;
         }
-        // Skill 0xac waits unless such an active positive code 2-29 entry exists anywhere,
+        // Skill 172 waits unless such an active positive code 2-29 entry exists anywhere,
         // whatever its enemyid.
-        if (id == 0xac)
+        if (id == 172)
         {
             for (int j = 0; j < 9; j++)
             {
