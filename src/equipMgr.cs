@@ -409,21 +409,21 @@ public class equipMgr : functions {
 
 
 		ulong otherit=((ulong)nowequipitem[ov1current*2] << 32) + ((ulong)(nowequipitem[ov1current*2+1]) & 0xffffffff);
-		ulong itemit = 0;
+		ulong pairit = 0;
 		// The pair's other slot is the item worn in the opposite hand of the same character. Even
 		// slots pair with +1 and odd slots with -1. The stats are computed with both hands filled.
 		if (ov1current % 2 == 0){
-			itemit = ((ulong)nowequipitem [ov1current * 2 + 2] << 32) + ((ulong)(nowequipitem [ov1current * 2 + 3]) & 0xffffffff);
+			pairit = ((ulong)nowequipitem [ov1current * 2 + 2] << 32) + ((ulong)(nowequipitem [ov1current * 2 + 3]) & 0xffffffff);
 		}
 		else {
-			itemit = ((ulong)nowequipitem [ov1current * 2 - 2] << 32) + ((ulong)(nowequipitem [ov1current * 2 - 1]) & 0xffffffff);
+			pairit = ((ulong)nowequipitem [ov1current * 2 - 2] << 32) + ((ulong)(nowequipitem [ov1current * 2 - 1]) & 0xffffffff);
 		}
 
 		// If the chosen item already belongs to the target character, there is nothing to compare,
 		// so every delta is shown as +0.
 		if(maincurrent<6 && (int)(ov1current/2.0f)==(int)(maincurrent/2.0f)){
 			Pstatus pb=new Pstatus();
-		    pb.setparam((nowparty()>>(int)((5-ov1current)/2)*8)%256,(int)nowlv(),GameMgr.unitstatus,GameMgr.getEquipitemstatArray(otherit,itemit),gettrophyparam (),new int[9,63],0,0,0,true,nowskilllv [(nowparty () >> (int)((5 - ov1current) / 2) * 8) % 256]);
+		    pb.setparam((nowparty()>>(5-ov1current)/2*8)%256,(int)nowlv(),GameMgr.unitstatus,GameMgr.getEquipitemstatArray(otherit,pairit),gettrophyparam (),new int[9,63],0,0,0,true,nowskilllv [(nowparty () >> (5 - ov1current) / 2 * 8) % 256]);
 
 
 			detailparam1.text = ""+pb.mhp+"(+0)";
@@ -446,8 +446,8 @@ public class equipMgr : functions {
 		}else{
 			Pstatus pb=new Pstatus();
 			Pstatus pa=new Pstatus();
-			pb.setparam((nowparty()>>(int)((5-ov1current)/2)*8)%256,(int)nowlv(),GameMgr.unitstatus,GameMgr.getEquipitemstatArray(otherit,itemit),gettrophyparam (),new int[9,63],0,0,0,true,nowskilllv [(nowparty () >> (int)((5 - ov1current) / 2) * 8) % 256]);
-			pa.setparam((nowparty()>>(int)((5-ov1current)/2)*8)%256,(int)nowlv(),GameMgr.unitstatus,GameMgr.getEquipitemstatArray(eit,itemit),gettrophyparam (),new int[9,63],0,0,0,true,nowskilllv [(nowparty () >> (int)((5 - ov1current) / 2) * 8) % 256]);
+			pb.setparam((nowparty()>>(5-ov1current)/2*8)%256,(int)nowlv(),GameMgr.unitstatus,GameMgr.getEquipitemstatArray(otherit,pairit),gettrophyparam (),new int[9,63],0,0,0,true,nowskilllv [(nowparty () >> (5 - ov1current) / 2 * 8) % 256]);
+			pa.setparam((nowparty()>>(5-ov1current)/2*8)%256,(int)nowlv(),GameMgr.unitstatus,GameMgr.getEquipitemstatArray(eit,pairit),gettrophyparam (),new int[9,63],0,0,0,true,nowskilllv [(nowparty () >> (5 - ov1current) / 2 * 8) % 256]);
 
 
 			detailparam1.text = ""+pa.mhp+"("+setcolorfont(pb.mhp,pa.mhp,false)+")";
@@ -624,7 +624,7 @@ public class equipMgr : functions {
 				if((uint)nowequipitem[i]>>31==1)continue;
 				ulong eit=((ulong)nowequipitem[i] << 32) + ((ulong)(nowequipitem[i+1]) & 0xffffffff);
 				if(getEquipitemrare(eit)==rarecurrentindex){
-					nowmoney((long)(itemvalue[getEquipitemrare(eit)]));
+					nowmoney(itemvalue[getEquipitemrare(eit)]);
 				{
 						newarray[i/128]&= ~(1uL <<((i/2)%64));
 						nowequipitem[i]=0;
@@ -655,7 +655,7 @@ public class equipMgr : functions {
 				return;
 			}
 			newarray[maincurrent/64]&= ~(1uL <<(maincurrent%64));
-			nowmoney((long)(itemvalue[getEquipitemrare(eit)]));
+			nowmoney(itemvalue[getEquipitemrare(eit)]);
 			nowequipitem[maincurrent*2]=0;
 			nowequipitem[maincurrent*2+1]=0;
 			esp[maincurrent].init();
@@ -813,9 +813,9 @@ public class equipMgr : functions {
 	/// </summary>
 	public static string setcolorfont(float before,float after,bool p){
 		if(after-before<0){
-			return "<color=#ff0000ff>"+string.Format("{0:####.#}", (float)(after - before)) + "</color>"+(p?"%":"");
+			return "<color=#ff0000ff>"+string.Format("{0:####.#}", after - before) + "</color>"+(p?"%":"");
 		}else if(after-before>0){
-			return "<color=#0000ffff>+"+string.Format("{0:####.#}", (float)(after - before)) + "</color>"+(p?"%":"");
+			return "<color=#0000ffff>+"+string.Format("{0:####.#}", after - before) + "</color>"+(p?"%":"");
 		}else{
 			return "+0"+(p?"%":"");
 		}
@@ -870,17 +870,17 @@ public class equipMgr : functions {
 				selecteq(ov1current);
 
 		}else{
-			equipSortParam esp = new equipSortParam();
+			equipSortParam swap = new equipSortParam();
 			h=nowequipitem[ov1current*2];
 			l=nowequipitem[ov1current*2+1];
-			esp.setparam(this.esp[ov1current].code,getEquipitemID(this.esp[ov1current].code));
+			swap.setparam(this.esp[ov1current].code,getEquipitemID(this.esp[ov1current].code));
 				nowequipitem[ov1current*2]=nowequipitem[maincurrent*2];
 				nowequipitem[ov1current*2+1]=nowequipitem[maincurrent*2+1];
 
 			this.esp[ov1current].setparam(this.esp[maincurrent].code,getEquipitemID(this.esp[maincurrent].code));
 				nowequipitem[maincurrent*2]=h;
 				nowequipitem[maincurrent*2+1]=l;
-			this.esp[maincurrent].setparam(esp.code,getEquipitemID(esp.code));
+			this.esp[maincurrent].setparam(swap.code,getEquipitemID(swap.code));
 
 			
 			listrefresh();
@@ -984,8 +984,6 @@ public class equipMgr : functions {
 		ov1seqi4.color=getEquipitemrareColor(((ulong)nowequipitem[6]<<32)+((ulong)(nowequipitem[7])&0xffffffff));
 		ov1seqi5.color=getEquipitemrareColor(((ulong)nowequipitem[8]<<32)+((ulong)(nowequipitem[9])&0xffffffff));
 		ov1seqi6.color=getEquipitemrareColor(((ulong)nowequipitem[10]<<32)+((ulong)(nowequipitem[11])&0xffffffff));
-		GameObject bcat;
-		bcat=equiplistprefab;
 
 		foreach(GameObject item in itemlist){
 			Destroy(item.gameObject);
@@ -996,7 +994,7 @@ public class equipMgr : functions {
 
 			if(nowequipitem[i]==0)continue;
 
-			GameObject instantiate_object = Instantiate(bcat);
+			GameObject instantiate_object = Instantiate(equiplistprefab);
 			instantiate_object.transform.SetParent(elist.transform, false);
 
 			itemlist.Add(instantiate_object);
@@ -1060,25 +1058,25 @@ public class equipMgr : functions {
 	/// Option type 13 stores its values ×100, so it is divided back to show decimals.
 	/// </summary>
 	private string getEquipitemoptionStr(ulong i,int opindex){
-		int level = (int)((i >> ((6 - opindex) * 8)) % 256);
-		if ((int)(level / 8.0) == 0)
+		int opval = (int)((i >> ((6 - opindex) * 8)) % 256);
+		if ((int)(opval / 8.0) == 0)
 			return "";
-		float tmpn = (int)(level / 8.0) == 13 ? GameMgr.rareoptionStat[(int)(level / 8.0), level % 8] / 100.0f : GameMgr.rareoptionStat[(int)(level / 8.0), level % 8];
+		float tmpn = (int)(opval / 8.0) == 13 ? GameMgr.rareoptionStat[(int)(opval / 8.0), opval % 8] / 100.0f : GameMgr.rareoptionStat[(int)(opval / 8.0), opval % 8];
 		string tmp = string.Format("{0:0.##}", tmpn);
-		return "【★"+GameMgr.idTostring[0, (int)(level / 8.0)] + "＋" + tmp + "】";
+		return "【★"+GameMgr.idTostring[0, (int)(opval / 8.0)] + "＋" + tmp + "】";
 	}
 	private string getEquipitemoptionStr(ulong i,int opindex,bool flg){
-		int level = (int)((i >> ((6 - opindex) * 8)) % 256);
+		int opval = (int)((i >> ((6 - opindex) * 8)) % 256);
 		// The stat is read before the empty check. This is harmless for type 0, because the value
 		// is discarded.
-		float tmpn = (int)(level / 8.0) == 13 ? GameMgr.rareoptionStat[(int)(level / 8.0), level % 8] / 100.0f : GameMgr.rareoptionStat[(int)(level / 8.0), level % 8];
+		float tmpn = (int)(opval / 8.0) == 13 ? GameMgr.rareoptionStat[(int)(opval / 8.0), opval % 8] / 100.0f : GameMgr.rareoptionStat[(int)(opval / 8.0), opval % 8];
 		string tmp = string.Format("{0:0.##}", tmpn);
-		if ((int)(level / 8.0) == 0)
+		if ((int)(opval / 8.0) == 0)
 			return "";
 		else if(flg){
-			return "<color=#0000ffff>【★"+GameMgr.idTostring[0, (int)(level / 8.0)] + "＋" + tmp + "】</color>";
+			return "<color=#0000ffff>【★"+GameMgr.idTostring[0, (int)(opval / 8.0)] + "＋" + tmp + "】</color>";
 		}else{
-			return "【★"+GameMgr.idTostring[0, (int)(level / 8.0)] + "＋" + tmp + "】";
+			return "【★"+GameMgr.idTostring[0, (int)(opval / 8.0)] + "＋" + tmp + "】";
 		}
 	}
 
@@ -1088,8 +1086,7 @@ public class equipMgr : functions {
 	/// </summary>
 	public static int getEquipitemID(ulong i){
 		ulong bitmask=0x7f00000000000000;
-		int a=(int)((bitmask&i) >> 56);
-		return a;
+		return (int)((bitmask&i) >> 56);
 	}
 	/// <summary>
 	/// Rarity is the number of consecutive non-zero option bytes, counted from bits 48-55 downward
@@ -1173,7 +1170,7 @@ public class equipMgr : functions {
 			"命中率順","被ダメ軽減率","装備入手率順","レア増加率順","経験増加順",
 			"金額増加順","スキル速度減","死亡復帰順","吸血順","反射順","弱体特攻順","レベル順","レアランク順","総合力順","種類別順","ロック","NEW","攻撃増加率","防御増加率","HP増加率",""};
 		sorttext.text=sortstr[flg];
-		equipSortParam esp = new equipSortParam();
+		equipSortParam swap = new equipSortParam();
 		// This is a bubble sort that only covers inventory slots 6-233, so equipped slots never
 		// move. Each pass moves the larger value toward the lower index, giving a descending
 		// order. With flg 0, the only rule is to push empty slots to the end, which compacts the
@@ -1213,9 +1210,9 @@ public class equipMgr : functions {
 					(flg==30 && this.esp[i-1].hpp<this.esp[i].hpp)
 				){
 
-					esp.setparam(this.esp[i].code,getEquipitemID(this.esp[i].code));
+					swap.setparam(this.esp[i].code,getEquipitemID(this.esp[i].code));
 					this.esp[i].setparam(this.esp[i-1].code,getEquipitemID(this.esp[i-1].code));
-					this.esp[i-1].setparam(esp.code,getEquipitemID(esp.code));
+					this.esp[i-1].setparam(swap.code,getEquipitemID(swap.code));
 						
 						// The NEW bits are per slot, not per item, so they are swapped together
 						// with the items. Otherwise the NEW marker would stay on the old position.
@@ -1237,9 +1234,9 @@ public class equipMgr : functions {
 			for(int j=6;j<233;j++){
 				for(int i=233;i>j;i--){
 					if(this.esp[i-1].code==0){
-						esp.setparam(this.esp[i].code,getEquipitemID(this.esp[i].code));
+						swap.setparam(this.esp[i].code,getEquipitemID(this.esp[i].code));
 						this.esp[i].setparam(this.esp[i-1].code,getEquipitemID(this.esp[i-1].code));
-						this.esp[i-1].setparam(esp.code,getEquipitemID(esp.code));
+						this.esp[i-1].setparam(swap.code,getEquipitemID(swap.code));
 						if((newarray[(i)/64] >> ((i)%64))%2!=(newarray[(i-1)/64] >> ((i-1)%64))%2){
 							newarray[(i)/64] ^= 1uL << (i % 64);
 							newarray[(i-1)/64] ^= 1uL << ((i-1) % 64);
@@ -1279,7 +1276,7 @@ public class equipMgr : functions {
 			// Slots 238-249 overlay the preset area that starts at int 476. Slots 238-243 are
 			// preset 0 and 244-249 are preset 1, the same layout setmyset writes.
 			ulong eit = ((ulong)nowequipitem [(i + 238)*2] << 32) + ((ulong)(nowequipitem [(i + 238)*2 + 1]) & 0xffffffff);
-			myseteqi [i].sprite = ItemSprite[getEquipitemID (eit) == 0 ? 0 : getEquipitemID (eit)];
+			myseteqi [i].sprite = ItemSprite[getEquipitemID (eit)];
 			myseteqw [i].color = getEquipitemrareColor (eit);
 		}
 		mysetchar [0].sprite = CharSprite[(nowequipitem[474] >> 16) % 256];
@@ -1314,7 +1311,7 @@ public class equipMgr : functions {
 	public void getmyset(int index){
 		
 		nowparty(nowequipitem[474+index],true);
-		bool tag=false;
+		bool missing=false;
 		for (int i = 0; i < 6; i++) {
 			bool flg = true;
 			// Saved items are matched with the lock bit ignored, so locking after saving a preset
@@ -1324,18 +1321,17 @@ public class equipMgr : functions {
 				if ((nowequipitem [476 + index * 12 + i * 2] & 0x7fffffff) == (nowequipitem [(j) * 2] & 0x7fffffff)
 				    && nowequipitem [476 + index * 12 + i * 2 + 1] == nowequipitem [(j) * 2 + 1]) {
 
-					int buff = 0;
-					buff = nowequipitem [(i)*2];
+					int buff = nowequipitem [(i)*2];
 					nowequipitem [(i)*2] = nowequipitem [(j)*2];
 					nowequipitem [(j)*2] = buff;
 					buff = nowequipitem [(i)*2+1];
 					nowequipitem [(i)*2+1] = nowequipitem [(j)*2+1];
 					nowequipitem [(j)*2+1] = buff;
 					flg = false;
-					equipSortParam esp = new equipSortParam();
-					esp.setparam(this.esp[j].code,getEquipitemID(this.esp[j].code));
+					equipSortParam swap = new equipSortParam();
+					swap.setparam(this.esp[j].code,getEquipitemID(this.esp[j].code));
 					this.esp[j].setparam(this.esp[i].code,getEquipitemID(this.esp[i].code));
-					this.esp[i].setparam(esp.code,getEquipitemID(esp.code));
+					this.esp[i].setparam(swap.code,getEquipitemID(swap.code));
 					break;
 				}
 
@@ -1343,7 +1339,7 @@ public class equipMgr : functions {
 			// When no match is found, the item currently in this equipped slot goes back to the
 			// inventory. It only leaves the slot if there was space and the slot was not empty.
 			if (flg == true) {
-				tag = true;
+				missing = true;
 				if(pushitem (nowequipitem [(i) * 2], nowequipitem [(i) * 2 + 1]) != 235 && nowequipitem [(i) * 2 ]!=0) {
 					nowequipitem [(i) * 2] = 0;
 					nowequipitem [(i) * 2 + 1] = 0;
@@ -1351,7 +1347,7 @@ public class equipMgr : functions {
 				}
 			}
 		}
-		ov9text.text = tag?"一部のアイテムは存在しないため\n適用されませんでした。":"マイセットのメンバー・装備を\n適用しました！";
+		ov9text.text = missing?"一部のアイテムは存在しないため\n適用されませんでした。":"マイセットのメンバー・装備を\n適用しました！";
 		charname1.text = GameMgr.charName[(nowparty() >> 16)%256,0];
 		charname2.text = GameMgr.charName[(nowparty() >> 8)%256,0];
 		charname3.text = GameMgr.charName[nowparty()%256,0];
