@@ -205,7 +205,7 @@ public class partyMgr : functions {
 					// Characters already in the party show only in the three slots at the top.
 					continue;
 				}
-				GameObject newobj = (GameObject)Instantiate(partylistprefab);
+				GameObject newobj = Instantiate(partylistprefab);
 				newobj.transform.SetParent(plist.transform,false);
 				charlist.Add(newobj);
 				ButtonAction bact = newobj.GetComponent<ButtonAction>();
@@ -230,7 +230,7 @@ public class partyMgr : functions {
 					img.color = new Color(0.6f,0.6f,0.6f);
 				}
 			}else if((((uint)nowcanopenchar[3-i/32]>>i%32)%2)==1){
-				GameObject newobj = (GameObject)Instantiate(partylistprefab);
+				GameObject newobj = Instantiate(partylistprefab);
 				newobj.transform.SetParent(plist.transform,false);
 				charlist.Add(newobj);
 				ButtonAction bact = newobj.GetComponent<ButtonAction>();
@@ -744,17 +744,17 @@ public class partyMgr : functions {
 		}else{
 			if(nowhart()>=((((nowskilllv[currentcharid]>>(20-currentskillindex*5))%32)+1))*hartcostup[currentskillindex]){
 				nowhart(-((((nowskilllv[currentcharid]>>(20-currentskillindex*5))%32)+1))*hartcostup[currentskillindex]);
-				int dirk = ((nowskilllv[currentcharid]>>(20))%32);
+				int oldrank = ((nowskilllv[currentcharid]>>(20))%32);
 				// Adding 1 at bit 20-index*5 raises that field by one. The checks above keep the
 				// field below 20, so the add cannot carry into the next field.
 				nowskilllv[currentcharid] += 1<<(20-currentskillindex*5);
 				// Reaching rank 10 sets skill 3 to level 1, and reaching rank 15 sets skill 4 to
-				// level 1. dirk holds the rank before the add, so the grant happens once, on the
+				// level 1. oldrank holds the rank before the add, so the grant happens once, on the
 				// step that crosses the rank.
-				if(dirk==9&&(((nowskilllv[currentcharid]>>(20))%32)==10)){
+				if(oldrank==9&&(((nowskilllv[currentcharid]>>(20))%32)==10)){
 					nowskilllv[currentcharid] = (nowskilllv[currentcharid]&(~(31<<5)))|(1<<5);
 				}
-				if(dirk==14&&(((nowskilllv[currentcharid]>>(20))%32)==15)){
+				if(oldrank==14&&(((nowskilllv[currentcharid]>>(20))%32)==15)){
 					nowskilllv[currentcharid] = (nowskilllv[currentcharid]&(~31))|1;
 				}
 				hideov3();
@@ -992,10 +992,10 @@ public class partyMgr : functions {
 		// Skills with skillmeta[,2] of 0 are passive. Cooldowns are stored in 1/120 second units,
 		// so 240 shows as 2 seconds.
 		string col = SkillMgr.skillmeta[sklid,2]==0?"【パッシブ】":
-				"【クールタイム "+string.Format("{0:###0.##}", ((float)SkillMgr.skilldata[sklid,skllv,3]/120f))+"秒】";
+				"【クールタイム "+string.Format("{0:###0.##}", (SkillMgr.skilldata[sklid,skllv,3]/120f))+"秒】";
 				
 		string par = GameMgr.idTostring[0,SkillMgr.skillmeta[sklid,0]];
-		string tim = ""+string.Format("{0:###0.##}", ((float)SkillMgr.skilldata[sklid,skllv,2]/120f));
+		string tim = ""+string.Format("{0:###0.##}", (SkillMgr.skilldata[sklid,skllv,2]/120f));
 		// For these skills field 2 is shown as a raw number, not converted to seconds.
 		if(sklid==144||sklid==157||sklid==158||sklid==159||sklid==224||sklid==142||sklid==143||sklid==239){
 			tim = ""+(SkillMgr.skilldata[sklid,skllv,2]);
@@ -1003,13 +1003,13 @@ public class partyMgr : functions {
 		string exb = ""+(nowlv()*SkillMgr.skilldata[sklid,skllv,1]/10);
 		// ext is twice the value, limited to 100. A value of 60 shows as 100.
 		string ext = ""+((SkillMgr.skilldata[sklid,skllv,1]*2>100)?100:SkillMgr.skilldata[sklid,skllv,1]*2);
-		string exc = ""+(10f-(float)(skllv)/2.5f);
+		string exc = ""+(10f-skllv/2.5f);
 		string exr = ""+SkillMgr.skilldata[3,skllv,1];
 		string exs = ""+(Mathf.Abs(SkillMgr.skilldata[sklid,skllv,1])*SkillMgr.skilldata[sklid,skllv,2]);
 		string ex9 = ""+(Mathf.Abs(SkillMgr.skilldata[sklid,skllv,1])*SkillMgr.skilldata[sklid,skllv,2]);
 		string exu = ""+SkillMgr.skilldata[sklid,skllv,1]/2;
-		string exn = ""+string.Format("{0:###0.##}", ((float)SkillMgr.skilldata[sklid,skllv,1]/100f));
-		string exw = ""+string.Format("{0:###0.##}", ((float)SkillMgr.skilldata[sklid,skllv,1]/1000f));
+		string exn = ""+string.Format("{0:###0.##}", (SkillMgr.skilldata[sklid,skllv,1]/100f));
+		string exw = ""+string.Format("{0:###0.##}", (SkillMgr.skilldata[sklid,skllv,1]/1000f));
 		string con = "";
 		if(sklid==212||sklid==213){
 			con = "ボス";
@@ -1089,7 +1089,7 @@ public class partyMgr : functions {
 	public void setmyset(int index){
 		nowequipitem[474+index] = nowparty();
 		for(int i = 0;i<12;i++){
-			nowequipitem[(476)+index*12+i] = nowequipitem[i];
+			nowequipitem[476+index*12+i] = nowequipitem[i];
 		}
 		ov6text.text = "現在のメンバー・装備を\nマイセット登録しました！";
 		setmysetobj();
@@ -1110,8 +1110,7 @@ public class partyMgr : functions {
 				// The lock bit is ignored, as on the equipment screen.
 				if((nowequipitem[476+index*12+i*2]&0x7fffffff)==(nowequipitem[j*2]&0x7fffffff)&&
 						nowequipitem[476+index*12+i*2+1]==nowequipitem[j*2+1]){
-					int temp = 0;
-					temp = nowequipitem[i*2];			
+					int temp = nowequipitem[i*2];			
 					nowequipitem[i*2] = nowequipitem[j*2];
 					nowequipitem[j*2] = temp;
 					temp = nowequipitem[i*2+1];			
