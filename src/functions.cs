@@ -405,8 +405,8 @@ public class functions: MonoBehaviour
 		// Percent progress within the current level, using exptable[lv-1] as the level's start and
 		// exptable[lv] as the next threshold. It needs lv >= 1 and lv within exptable's bounds. If
 		// two entries are equal, the float division gives Infinity or NaN rather than throwing.
-		_tar_text.text = string.Format("{0:f6}", (float)((float)(nowexp() - GameMgr.exptable [(nowlv () - 1)]) / (float)(GameMgr.exptable [(nowlv ())] - GameMgr.exptable [(nowlv () - 1)]) * 100))+"%exp";
-		_tar_Slider.value=(float)((float)(nowexp() - GameMgr.exptable [(nowlv () - 1)]) / (float)(GameMgr.exptable [(nowlv ())] - GameMgr.exptable [(nowlv () - 1)]) * 100);
+		_tar_text.text = string.Format("{0:f6}", (float)(nowexp() - GameMgr.exptable [(nowlv () - 1)]) / (float)(GameMgr.exptable [(nowlv ())] - GameMgr.exptable [(nowlv () - 1)]) * 100)+"%exp";
+		_tar_Slider.value=(float)(nowexp() - GameMgr.exptable [(nowlv () - 1)]) / (float)(GameMgr.exptable [(nowlv ())] - GameMgr.exptable [(nowlv () - 1)]) * 100;
 	}
 	public void textSetMoney()
 	{
@@ -666,8 +666,7 @@ public class functions: MonoBehaviour
 
 	public void RequestBanner()
 	{
-		string _banneridx=string.Empty;
-		_banneridx="ca-app-pub-0000000000000000/0000000000";
+		string _banneridx="ca-app-pub-0000000000000000/0000000000";
 
 	    // 既にbannerViewのインスタンスがある場合は破棄する。
 	    if (TitleMgr.bannerView != null)

@@ -80,7 +80,7 @@ public class stageselectMgr : functions {
         charimg1.sprite = charSprite[tempparty[0]];
         charimg2.sprite = charSprite[tempparty[1]];
         charimg3.sprite = charSprite[tempparty[2]];
-        quickbutton.sprite = charSprite[(int)GameMgr.EnemyTable[GameMgr.selectstage, GameMgr.selectstagelv, 0, 0]];
+        quickbutton.sprite = charSprite[GameMgr.EnemyTable[GameMgr.selectstage, GameMgr.selectstagelv, 0, 0]];
         quickbuttont.text = stagename[GameMgr.selectstage] + "\n【" + stagediff[GameMgr.selectstagelv] + "】";
         // Stages are created from last to first, so the last stage comes first in slist.
         for(int i = stagelv.Length - 1; i >= 0; i--) {
@@ -97,30 +97,30 @@ public class stageselectMgr : functions {
                 Image n4 = tobj.transform.Find("n4").GetComponent<Image>();
                 Image n5 = tobj.transform.Find("n5").GetComponent<Image>();
                 Image chara = tobj.transform.Find("char/Image").GetComponent<Image>();
-                ButtonP j1 = tobj.GetComponent<ButtonP>();
-                j1.index = i;
+                ButtonP rowbutton = tobj.GetComponent<ButtonP>();
+                rowbutton.index = i;
                 n1.text = stagename[i] + " Lv" + stagelv[i] + "～";
                 // The low 3 bits of the stage's own field give the highest unlocked difficulty.
                 // Each lower value hides one more marker, and the icon ends on the top unlocked
                 // difficulty's first enemy.
                 if(((nowstageopen[1 - i / 8] >> i % 8 * 4) % (1 << 3)) > 3) {
-                    chara.sprite = charSprite[(int)GameMgr.EnemyTable[i, 4, 0, 0]];
+                    chara.sprite = charSprite[GameMgr.EnemyTable[i, 4, 0, 0]];
                 }
                 if(((nowstageopen[1 - i / 8] >> i % 8 * 4) % (1 << 3)) < 4) {
                     n5.gameObject.SetActive(false);
-                    chara.sprite = charSprite[(int)GameMgr.EnemyTable[i, 3, 0, 0]];
+                    chara.sprite = charSprite[GameMgr.EnemyTable[i, 3, 0, 0]];
                 }
                 if(((nowstageopen[1 - i / 8] >> i % 8 * 4) % (1 << 3)) < 3) {
                     n4.gameObject.SetActive(false);
-                    chara.sprite = charSprite[(int)GameMgr.EnemyTable[i, 2, 0, 0]];
+                    chara.sprite = charSprite[GameMgr.EnemyTable[i, 2, 0, 0]];
                 }
                 if(((nowstageopen[1 - i / 8] >> i % 8 * 4) % (1 << 3)) < 2) {
                     n3.gameObject.SetActive(false);
-                    chara.sprite = charSprite[(int)GameMgr.EnemyTable[i, 1, 0, 0]];
+                    chara.sprite = charSprite[GameMgr.EnemyTable[i, 1, 0, 0]];
                 }
                 if(((nowstageopen[1 - i / 8] >> i % 8 * 4) % (1 << 3)) < 1) {
                     n2.gameObject.SetActive(false);
-                    chara.sprite = charSprite[(int)GameMgr.EnemyTable[i, 0, 0, 0]];
+                    chara.sprite = charSprite[GameMgr.EnemyTable[i, 0, 0, 0]];
                 }
             } else if(i < 1) {
                 GameObject tobj = Instantiate(stagelistprefab);
@@ -131,27 +131,27 @@ public class stageselectMgr : functions {
                 Image n4 = tobj.transform.Find("n4").GetComponent<Image>();
                 Image n5 = tobj.transform.Find("n5").GetComponent<Image>();
                 Image chara = tobj.transform.Find("char/Image").GetComponent<Image>();
-                ButtonP j1 = tobj.GetComponent<ButtonP>();
-                j1.index = 0;
+                ButtonP rowbutton = tobj.GetComponent<ButtonP>();
+                rowbutton.index = 0;
                 n1.text = stagename[i] + " Lv" + stagelv[i] + "～";
                 if(((nowstageopen[1] >> 0) % (1 << 3)) > 3) {
-                    chara.sprite = charSprite[(int)GameMgr.EnemyTable[0, 4, 0, 0]];
+                    chara.sprite = charSprite[GameMgr.EnemyTable[0, 4, 0, 0]];
                 }
                 if(((nowstageopen[1] >> 0) % (1 << 3)) < 4) {
                     n5.gameObject.SetActive(false);
-                    chara.sprite = charSprite[(int)GameMgr.EnemyTable[0, 3, 0, 0]];
+                    chara.sprite = charSprite[GameMgr.EnemyTable[0, 3, 0, 0]];
                 }
                 if(((nowstageopen[1] >> 0) % (1 << 3)) < 3) {
                     n4.gameObject.SetActive(false);
-                    chara.sprite = charSprite[(int)GameMgr.EnemyTable[0, 2, 0, 0]];
+                    chara.sprite = charSprite[GameMgr.EnemyTable[0, 2, 0, 0]];
                 }
                 if(((nowstageopen[1] >> 0) % (1 << 3)) < 2) {
                     n3.gameObject.SetActive(false);
-                    chara.sprite = charSprite[(int)GameMgr.EnemyTable[0, 1, 0, 0]];
+                    chara.sprite = charSprite[GameMgr.EnemyTable[0, 1, 0, 0]];
                 }
                 if(((nowstageopen[1] >> 0) % (1 << 3)) < 1) {
                     n2.gameObject.SetActive(false);
-                    chara.sprite = charSprite[(int)GameMgr.EnemyTable[0, 0, 0, 0]];
+                    chara.sprite = charSprite[GameMgr.EnemyTable[0, 0, 0, 0]];
                 }
             }
         }
@@ -166,11 +166,11 @@ public class stageselectMgr : functions {
         lv3.text = "Lv" + (int)(stagelv[index] + Pstatus.rs[2, 0]);
         lv4.text = "Lv" + (int)(stagelv[index] + Pstatus.rs[3, 0]);
         lv5.text = "Lv" + (int)(stagelv[index] + Pstatus.rs[4, 0]);
-        b1.sprite = charSprite[(int)GameMgr.EnemyTable[index, 0, 0, 0]];
-        b2.sprite = charSprite[(int)GameMgr.EnemyTable[index, 1, 0, 0]];
-        b3.sprite = charSprite[(int)GameMgr.EnemyTable[index, 2, 0, 0]];
-        b4.sprite = charSprite[(int)GameMgr.EnemyTable[index, 3, 0, 0]];
-        b5.sprite = charSprite[(int)GameMgr.EnemyTable[index, 4, 0, 0]];
+        b1.sprite = charSprite[GameMgr.EnemyTable[index, 0, 0, 0]];
+        b2.sprite = charSprite[GameMgr.EnemyTable[index, 1, 0, 0]];
+        b3.sprite = charSprite[GameMgr.EnemyTable[index, 2, 0, 0]];
+        b4.sprite = charSprite[GameMgr.EnemyTable[index, 3, 0, 0]];
+        b5.sprite = charSprite[GameMgr.EnemyTable[index, 4, 0, 0]];
         bu1.interactable = false;
         bu2.interactable = false;
         bu3.interactable = false;

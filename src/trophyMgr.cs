@@ -524,10 +524,10 @@ public class trophyMgr : functions {
 				// Each earned trophy gets a new copy of the row template under the list container;
 				// passing false to SetParent keeps the template's local layout instead of its
 				// world position.
-				GameObject newcamp=Instantiate (listparts);
-	            newcamp.transform.SetParent (tlist.transform, false);
-				Text tt = newcamp.transform.Find("title").GetComponent<Text>();
-				Text tdet = newcamp.transform.Find("detail").GetComponent<Text>();
+				GameObject newrow=Instantiate (listparts);
+	            newrow.transform.SetParent (tlist.transform, false);
+				Text tt = newrow.transform.Find("title").GetComponent<Text>();
+				Text tdet = newrow.transform.Find("detail").GetComponent<Text>();
 				tt.text = "No"+(tn+1)+"."+liststr[tn];
 				// The detail reads as the stat label, a full-width plus and the amount, so row
 				// {3,10,...} shows the label for id 3 followed by ＋10.
